@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using ErrorHandler;
 using Core;
 
 namespace CalriLin
