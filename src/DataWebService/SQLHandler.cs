@@ -106,10 +106,11 @@ namespace CalriLin
                     datatable.Rows.Add(objDR["id"],
                                        objDR["Device_Id"],
                                        objDR["User_Id"],
+                                       objDR["Branch_Id"],
                                        objDR["RequestType"],
                                        Convert.ToDateTime(objDR["RequestOn"]).ToString("yyyy-MM-dd HH:mm:ss"),
                                        Convert.ToDateTime(objDR["CompletedOn"]).ToString("yyyy-MM-dd HH:mm:ss"),
-                                       objDR["Remark "]);
+                                       objDR["Remark"]);
                 }
                 objDR.Close();
 
