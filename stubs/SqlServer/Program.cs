@@ -88,7 +88,7 @@ NpgsqlConnection? Login(byte[] payload, BinaryWriter output)
         }
         return Encoding.Unicode.GetString(bytes);
     }
-    var settings = new NpgsqlConnectionStringBuilder { Host = pgHost, Port = pgPort, Username = Field(40), Password = Field(44, true), Database = Field(68) };
+    var settings = new NpgsqlConnectionStringBuilder { Host = pgHost, Port = pgPort, Username = Field(40), Password = Field(44, true), Database = Field(68), Pooling = false };
     var pg = new NpgsqlConnection(settings.ConnectionString);
     try
     {

@@ -79,5 +79,12 @@ namespace DataWebService.Tests
             Assert.True(objMissing.ErrorFlag);
             Assert.StartsWith("GetLockPWD :", objMissing.ErrorLog);
         }
+
+        [Fact]
+        public void WebService_FailsWithTheHandlersErrorLog()
+        {
+            Exception ex = Assert.Throws<Exception>(() => new CalriLin.DataWebService().GetLockPWD(99));
+            Assert.StartsWith("GetLockPWD :", ex.Message);
+        }
     }
 }
