@@ -29,7 +29,7 @@ sql CalriLin Sample.sql
 if ! (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; then
     dotnet build -v q -o stubs/SqlServer/bin stubs/SqlServer
     setsid nohup dotnet stubs/SqlServer/bin/SqlServer.dll >/tmp/sqlserver-stand-in.log 2>&1 &
-    until (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; do sleep 0.2; done
+    timeout 60 bash -c 'until (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; do sleep 0.2; done'
 fi
 
 [ "$1" = start ] || exit 0

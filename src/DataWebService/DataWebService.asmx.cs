@@ -7,7 +7,6 @@ namespace CalriLin
     /// <summary>
     /// The web service through which a device's client reaches clsDataHandler: a failed job is a SOAP fault with its ErrorLog
     /// </summary>
-    [WebService(Namespace = "http://tempuri.org/")]
     public class DataWebService : WebService
     {
         /// <summary>

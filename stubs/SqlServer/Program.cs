@@ -39,7 +39,10 @@ void Serve(TcpClient client)
             Send(stream, reply.ToArray());
         }
     }
-    catch (IOException) { }
+    catch (Exception ex)
+    {
+        Console.Error.WriteLine(ex.Message);
+    }
     finally
     {
         pg?.Dispose();
