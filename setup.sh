@@ -14,7 +14,7 @@ if [ -n "$missing" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
 
-pg_ctlcluster 15 main status >/dev/null || pg_ctlcluster 15 main start
+timeout 60 bash -c 'until pg_isready -q; do pg_ctlcluster 15 main start || sleep 1; done'
 runuser -u postgres -- psql -qc "CREATE ROLE calrilin LOGIN PASSWORD 'calrilin'" 2>/dev/null || true
 export PGPASSWORD=calrilin
 for db in CalriLin CalriLin_1; do
@@ -26,11 +26,10 @@ sql CalriLin CalriLin.sql
 sql CalriLin_1 CalriLin_Account.sql
 sql CalriLin Sample.sql
 
-if ! (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; then
-    dotnet build -v q -o stubs/SqlServer/bin stubs/SqlServer
-    setsid nohup dotnet stubs/SqlServer/bin/SqlServer.dll >/tmp/sqlserver-stand-in.log 2>&1 &
-    timeout 60 bash -c 'until (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; do sleep 0.2; done'
-fi
+pkill -f stubs/SqlServer/bin/SqlServer.dll || true
+dotnet build -v q -o stubs/SqlServer/bin stubs/SqlServer
+setsid nohup dotnet stubs/SqlServer/bin/SqlServer.dll >/tmp/sqlserver-stand-in.log 2>&1 &
+timeout 60 bash -c 'until (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; do sleep 0.2; done'
 
 [ "$1" = start ] || exit 0
 dotnet build -v q src/DataWebService
