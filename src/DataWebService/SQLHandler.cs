@@ -49,7 +49,7 @@ namespace CalriLin
                 string strProc = "spCheckAccountId";
                 SqlParameter[] arrPara = new SqlParameter[1];
                 arrPara[0] = new SqlParameter("@AccId", SqlDbType.BigInt);
-                arrPara[0].Value = Convert.ToString(vAccId);
+                arrPara[0].Value = vAccId;
                 objConn = objSQL.OpenDatabaseAccConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 if (objDR.HasRows == true)
@@ -147,7 +147,7 @@ namespace CalriLin
 
                 SqlParameter[] arrPara = new SqlParameter[1];
                 arrPara[0] = new SqlParameter("@ReqId", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vReqId;
+                arrPara[0].Value = vReqId;
                 objConn = objSQL.OpenDatabaseConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 while (objDR.Read())
@@ -186,7 +186,7 @@ namespace CalriLin
 
                 SqlParameter[] arrPara = new SqlParameter[1];
                 arrPara[0] = new SqlParameter("@ReqId", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vReqId;
+                arrPara[0].Value = vReqId;
                 objConn = objSQL.OpenDatabaseConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 while (objDR.Read())
@@ -224,7 +224,7 @@ namespace CalriLin
 
                 SqlParameter[] arrPara = new SqlParameter[1];
                 arrPara[0] = new SqlParameter("@ReqId", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vReqId;
+                arrPara[0].Value = vReqId;
                 objConn = objSQL.OpenDatabaseConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 while (objDR.Read())
@@ -299,7 +299,7 @@ namespace CalriLin
 
                 SqlParameter[] arrPara = new SqlParameter[1];
                 arrPara[0] = new SqlParameter("@ReqId", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vReqId;
+                arrPara[0].Value = vReqId;
                 objConn = objSQL.OpenDatabaseConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 while (objDR.Read())
@@ -340,11 +340,11 @@ namespace CalriLin
 
                 SqlParameter[] arrPara = new SqlParameter[3];
                 arrPara[0] = new SqlParameter("@DUID", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vDUID;
+                arrPara[0].Value = vDUID;
                 arrPara[1] = new SqlParameter("@BackUpNum", SqlDbType.BigInt);
-                arrPara[1].Value = (int)vBackUpNum;
+                arrPara[1].Value = vBackUpNum;
                 arrPara[2] = new SqlParameter("@BranchId", SqlDbType.BigInt);
-                arrPara[2].Value = (int)vBranchId;
+                arrPara[2].Value = vBranchId;
                 objConn = objSQL.OpenDatabaseConnection();
                 SqlDataReader objDR = objSQL.ExecuteReader(objConn, System.Data.CommandType.StoredProcedure, strProc, arrPara);
                 while (objDR.Read())
@@ -376,7 +376,7 @@ namespace CalriLin
                 string strProc = "spCheckDownloadTemplate";
                 SqlParameter[] arrPara = new SqlParameter[5];
                 arrPara[0] = new SqlParameter("@DUID", SqlDbType.BigInt);
-                arrPara[0].Value = (int)vDUID;
+                arrPara[0].Value = vDUID;
                 arrPara[1] = new SqlParameter("@FingerIndex", SqlDbType.BigInt);
                 arrPara[1].Value = vFingerIndex;
                 arrPara[2] = new SqlParameter("@FingerTemplateStr", SqlDbType.NVarChar);
