@@ -580,7 +580,7 @@ namespace CalriLin
                 arrPara[1].Value = vFID;
                 arrPara[2] = new SqlParameter("@vVerification", SqlDbType.BigInt);
                 arrPara[2].Value = vVerification;
-                arrPara[3] = new SqlParameter("@vTimeStamp ", SqlDbType.DateTime);
+                arrPara[3] = new SqlParameter("@vTimeStamp", SqlDbType.DateTime);
                 arrPara[3].Value = vTimeStamp.ToString("yyyy-MM-dd HH:mm:ss");
                 arrPara[4] = new SqlParameter("@BranchId", SqlDbType.BigInt);
                 arrPara[4].Value = vBranchId;

@@ -125,7 +125,7 @@ void Call(NpgsqlConnection pg, byte[] payload, BinaryWriter output)
     var arguments = new List<string>();
     while (input.BaseStream.Position < payload.Length)
     {
-        string name = Encoding.Unicode.GetString(input.ReadBytes(input.ReadByte() * 2)).Trim().TrimStart('@');
+        string name = Encoding.Unicode.GetString(input.ReadBytes(input.ReadByte() * 2)).TrimStart('@');
         input.ReadByte();                     // status
         command.Parameters.Add(new NpgsqlParameter { Value = ReadValue(input) ?? DBNull.Value });
         arguments.Add($"{name} => ${arguments.Count + 1}");
